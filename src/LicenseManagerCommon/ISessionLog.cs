@@ -1,0 +1,15 @@
+using System;
+using System.ComponentModel;
+using LicenseServices;
+
+namespace SessionLogging
+{
+    class SessionLogger : ISessionLogger
+    {
+        public BackgroundWorker BGWorker { set { } }
+        public void Log(string aMessage)
+        {
+            System.Console.WriteLine(aMessage);
+        }
+    }
+}

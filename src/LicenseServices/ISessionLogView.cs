@@ -1,0 +1,7 @@
+namespace LicenseServices
+{
+	public interface ISessionLogView
+	{
+		void AppendText(string text);
+	}
+}

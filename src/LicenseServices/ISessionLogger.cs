@@ -1,0 +1,11 @@
+using System.ComponentModel;
+
+namespace LicenseServices
+{
+	public interface ISessionLogger
+	{
+		BackgroundWorker BGWorker { set; }
+
+		void Log(string message);
+	}
+}

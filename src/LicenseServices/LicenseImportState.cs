@@ -1,0 +1,10 @@
+namespace LicenseServices
+{
+	public enum LicenseImportState
+	{
+		Invalid,
+		Pending,
+		Failed,
+		Imported
+	}
+}
