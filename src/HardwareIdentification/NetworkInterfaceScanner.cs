@@ -12,14 +12,32 @@ namespace HardwareIdentification
 	{
 		private List<NetworkInterfaceInformation> networkInterfaces;
 
+		private string uuid;
+
+		/// <summary>
+		/// The host's hardware id, as GetInterfaceList works it out.
+		/// </summary>
+		public string Uuid
+		{
+			get
+			{
+				if (this.uuid == null)
+				{
+					this.GetInterfaceList();
+				}
+				return this.uuid;
+			}
+		}
+
 		public List<NetworkInterfaceInformation> GetInterfaceList()
 		{
 			List<NetworkInterfaceInformation> result = null;
 			string text = MatchesFilter(GetAdapterName()) ? GetMacAddress() : LicenseServices.NetworkInterfaces.NetworkInterfaceInformation.GetHardwareIdAlternate();
 			if (string.IsNullOrWhiteSpace(text))
 			{
-				throw new InvalidOperationException(StringTable.Get(21985));
+				throw new InvalidOperationException(Bootstrap.Bootstrapper.om(21985));
 			}
+			this.uuid = text;
 			return result;
 		}
 

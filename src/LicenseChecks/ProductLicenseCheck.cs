@@ -20,18 +20,18 @@ namespace LicenseChecks
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		protected override string ResolveLicenseKey(string name, string defaultValue, ISessionLogger logger)
+		protected override string ComposeRequest(string name, string defaultValue, ISessionLogger logger)
 		{
 			return null;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		protected override void ApplyLicenseNode(XElement node, ISessionLogger logger)
+		protected override void ApplyResponse(XElement node, ISessionLogger logger)
 		{
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		protected override void InitializeProvider(LicenseServiceProvider provider)
+		protected override void Initialize(LicenseServiceProvider provider)
 		{
 		}
 	}

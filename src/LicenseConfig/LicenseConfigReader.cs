@@ -7,7 +7,7 @@ namespace LicenseConfig
 	internal class LicenseConfigReader : ImportStep
 	{
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public override void ReadConfiguration(LicenseServiceProvider provider, XElement element, ISessionLogger logger)
+		public override void ProcessResponse(LicenseServiceProvider provider, XElement element, ISessionLogger logger)
 		{
 		}
 

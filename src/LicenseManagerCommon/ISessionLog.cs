@@ -11,5 +11,10 @@ namespace SessionLogging
         {
             System.Console.WriteLine(aMessage);
         }
+        public bool ConnectionAttemptFailed { get; set; }
+        public void Clear()
+        {
+            ConnectionAttemptFailed = false;
+        }
     }
 }

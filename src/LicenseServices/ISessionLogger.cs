@@ -7,5 +7,9 @@ namespace LicenseServices
 		BackgroundWorker BGWorker { set; }
 
 		void Log(string message);
+
+		bool ConnectionAttemptFailed { get; }
+
+		void Clear();
 	}
 }

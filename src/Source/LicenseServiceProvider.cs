@@ -501,6 +501,7 @@ namespace LicenseServices
         public LicenseServiceProvider()
         {
             this.connectionController = ConnectionController.Awake;
+            this.hostInfo = new NetworkInterfaceScanner();
             this.requests = new Queue<ClientOptions>();
             this.requestLock = new object();
 
@@ -567,12 +568,35 @@ namespace LicenseServices
 
             this.logger = logger;
             this.sessionLogView = logView;
+            SessionLogEntryPage.ProvidedView = new SessionLogEntryPage(this.sessionLogView);
 
             // Starts the start-up revalidation logic ...
             this.OnNetworkStatusChange(this, new PropertyChangedEventArgs("IsNetworkAvailable"));
 
             // Handle license housekeeping on network change, so that we can refresh if license data changes (e.g. license changed or removed).
             PropertyChangedEventManager.AddListener(this.connectionController, new PropertyChangedWeakEventListener(this, "IsNetworkAvailable", OnNetworkStatusChange), "IsNetworkAvailable");
+        }
+
+        /// <summary>
+        /// Stops the provider's timers.
+        /// </summary>
+        public void Shutdown()
+        {
+            this.animationUpdateTimer.Stop();
+            this.licenseDataUpdateTimer.Stop();
+        }
+
+        /// <summary>
+        /// Saves the user's credentials to the user's application data, the password only where asked.
+        /// </summary>
+        /// <param name="userId">The user id.</param>
+        /// <param name="password">The password.</param>
+        /// <param name="savePassword">if set to <c>true</c> the password is saved too.</param>
+        internal void SaveCredentialsToDisk(string userId, string password, bool savePassword)
+        {
+            string folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "LicenseManager");
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllLines(System.IO.Path.Combine(folder, "credentials"), savePassword ? new[] { userId, password } : new[] { userId });
         }
 
         /// <summary>
@@ -698,8 +722,8 @@ namespace LicenseServices
                     {
                         if (!this.isBackgroundWorkerRunning)
                         {
-                            this.backgroundWorker.RunWorkerAsync(curRequest);
                             this.isBackgroundWorkerRunning = true;
+                            this.backgroundWorker.RunWorkerAsync(curRequest);
                         }
                     }
                 }
@@ -802,7 +826,7 @@ namespace LicenseServices
         /// </summary>
         public void FinishViewTermsOfService()
         {
-            TermsOfServiceChangedEventArgs eventArgs = new TermsOfServiceChangedEventArgs();
+            TermsOfServiceChangedEventArgs eventArgs = new TermsOfServiceChangedEventArgs(this.NewTermsOfService, this.NewTermsOfServiceText);
             this.RaiseTermsOfServiceChanged(eventArgs);
         }
 
@@ -1245,6 +1269,15 @@ namespace LicenseServices
 
                     Logger.Add(Severity.Trace, EventType.ApplicationEvent, "Set pool options for pool: '{0}' for host: '{1}'.", (string)attributes["pool_id"], hostInfo.Uuid);
                 }
+
+                if (curRequest is LicenseManager.Messages.ImportLicenses)
+                {
+                    e.Result = this.connectionController.LicenseManagerClient.ImportLicenses(
+                        (string)attributes["pool_id"],
+                        (List<string>)attributes["license_uuids"]);
+
+                    Logger.Add(Severity.Trace, EventType.ApplicationEvent, "Imported licenses into pool: '{0}' for host: '{1}'.", (string)attributes["pool_id"], hostInfo.Uuid);
+                }
             }
         }
 
@@ -1355,7 +1388,7 @@ namespace LicenseServices
                   Logger.Add(Severity.Debug, EventType.ApplicationEvent, "Request was unsuccessful.");
                   Logger.Add(Severity.Error, EventType.ApplicationEvent, "Current Status: " + Enum.GetName(typeof(RequestStatus), response.GetEnum("status", response.Status)));
                   Logger.Add(Severity.Error, EventType.ApplicationEvent, "Error Category - " + Enum.GetName(typeof(ErrorCategory), response.GetEnum("category", response.Status)));
-                  Logger.Add(Severity.Error, EventType.ApplicationEvent, "Message - {Error Value}".Localize(), response.GetString("message"));
+                  Logger.Add(Severity.Error, EventType.ApplicationEvent, "Message - {0}".Localize(), response.GetString("message"));
 
                 if (response.GetEnum("category", response.Status) != ErrorCategory.None)
                 {
@@ -1516,7 +1549,7 @@ namespace LicenseServices
             this.nics = response.GetObjectList<NetworkInterfaceInformation>("nics");
 
             if (this.Nics != null && this.Nics.Count > 0)
-                this.MacAddress = this.Nics[0].AC;
+                this.MacAddress = this.Nics[0].MacAddress;
 
             // License Servers can have only ONE pool membership,  this logic loops through all products and determines the first license that has a poolid and selects that.
             // ... reset this to null before iteration in case the new data we are obtaining is null ...
@@ -1873,7 +1906,7 @@ namespace LicenseServices
             {
                 if (response.Status.IsSuccess())
                 {
-                    while (this.requests.Count > 0)
+                    for (int count = this.requests.Count; count > 0; count--)
                     {
                         ClientOptions curRequest = this.requests.Dequeue();
                         SessionContextError.Execute(curRequest);
@@ -1920,8 +1953,8 @@ namespace LicenseServices
                 {
                     if (!this.isBackgroundWorkerRunning)
                     {
-                        this.backgroundWorker.RunWorkerAsync(innerRequest);
                         this.isBackgroundWorkerRunning = true;
+                        this.backgroundWorker.RunWorkerAsync(innerRequest);
                         break;
                     }
                 }
@@ -1963,7 +1996,7 @@ namespace LicenseServices
 
             string accepted = AuthenticationContext.CurrentAuthenticationContext.TermsOfServiceAccepted ? "is" : "is not";
 
-            AcceptedTermsOfServiceEventArgs eventArgs = new AcceptedTermsOfServiceEventArgs();
+            AcceptedTermsOfServiceEventArgs eventArgs = new AcceptedTermsOfServiceEventArgs(AuthenticationContext.CurrentAuthenticationContext.TermsOfServiceAccepted);
             eventArgs.Message = String.Format(("You {0} accepted the agreement."), accepted);
 
             this.OnAcceptedTermsOfService(eventArgs);

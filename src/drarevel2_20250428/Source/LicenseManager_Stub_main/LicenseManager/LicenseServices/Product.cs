@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Security;
 using System.Diagnostics;
@@ -144,12 +145,65 @@ namespace LicenseServices
 
         public InstalledLicense License { get; internal set; }
 
+        /// <summary>
+        /// Id of the product at the licensing service
+        /// </summary>
+        public string Uuid { get; internal set; }
+
+        public InstallState InstallState { get; internal set; }
+
+        /// <summary>
+        /// The licence the product uses now, or null
+        /// </summary>
+        public License ProductActiveLicense { get; internal set; }
+
+        public string ProductPoolId { get; internal set; }
+
+        public string ProductPoolName { get; internal set; }
+
+        public bool ProductPoolIsSubscribed { get; internal set; }
+
+        public bool ProductPoolIsLeaving { get; internal set; }
+
+        public ProductPermission ProductPermission { get; internal set; }
+
         #endregion
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Product(string name, string fullName, string version, string description, string imageSource,
                        string registryLocation)
         {
+            _name = name;
+            _fullName = fullName;
+            _version = version;
+            _description = description;
+            _imageSource = imageSource;
+            _registryLocation = registryLocation;
+        }
+
+        /// <summary>
+        /// A product as the licensing service describes it
+        /// </summary>
+        public Product(IDictionary values)
+        {
+            _name = Read(values, "name");
+            _fullName = Read(values, "full_name");
+            _version = Read(values, "version");
+            _description = Read(values, "description");
+            Uuid = Read(values, "uuid");
+            InstallState = (InstallState)Enum.Parse(typeof(InstallState), Read(values, "install_state") ?? "NotInstalled", true);
+            string activeLicense = Read(values, "active_license_uuid");
+            ProductActiveLicense = activeLicense != null ? new License { Uuid = activeLicense } : null;
+            ProductPoolId = Read(values, "pool_id") ?? "00000000-0000-0000-0000-000000000000";
+            ProductPoolName = Read(values, "pool_name");
+            ProductPoolIsSubscribed = Convert.ToBoolean(Read(values, "pool_is_subscribed") ?? "false");
+            ProductPoolIsLeaving = Convert.ToBoolean(Read(values, "pool_is_leaving") ?? "false");
+            ProductPermission = (ProductPermission)Enum.Parse(typeof(ProductPermission), Read(values, "permission") ?? "Disabled", true);
+        }
+
+        private static string Read(IDictionary values, string key)
+        {
+            return values.Contains(key) && values[key] != null ? Convert.ToString(values[key]) : null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

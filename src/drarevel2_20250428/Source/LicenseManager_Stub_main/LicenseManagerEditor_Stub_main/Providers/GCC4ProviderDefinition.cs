@@ -8,6 +8,6 @@ namespace LicenseLoaders
     internal class ProviderXmlLoader : ImportStep
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override void LoadFromXml(LicenseServiceProvider p, XElement element, ISessionLogger logger) { }
+        public override void ProcessResponse(LicenseServiceProvider p, XElement element, ISessionLogger logger) { }
     }
 }

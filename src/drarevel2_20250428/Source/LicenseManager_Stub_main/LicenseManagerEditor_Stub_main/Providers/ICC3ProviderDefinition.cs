@@ -8,13 +8,13 @@ namespace LicenseSteps
     internal class CustomLicenseStep : ClientOptions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected override string ResolveValue(string element, string typeAttribute, ISessionLogger logger)
+        protected override string ComposeRequest(string element, string typeAttribute, ISessionLogger logger)
             { return null; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected override void ApplyElement(XElement element, ISessionLogger logger) { }
+        protected override void ApplyResponse(XElement element, ISessionLogger logger) { }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected override void InitializeStep(LicenseServiceProvider service) { }
+        protected override void Initialize(LicenseServiceProvider service) { }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Management;
 using System.Runtime.CompilerServices;
 using System.Net.NetworkInformation;
 
@@ -15,11 +16,16 @@ namespace LicenseServices.NetworkInterfaces
         private string _macAddress;
         private string _ipAddress;
 
-        public string Name { get { return _name; } }
+        public string Name { get { return _name; } set { _name = value; } }
         public string Description { get { return _description; } }
         public string Type { get { return _type; } }
         public string MacAddress { get { return _macAddress; } }
         public string IpAddress { get { return _ipAddress; } }
+        public string HardwareId { get; set; }
+        public uint CreationTimestampOfHardwareId { get; set; }
+        public decimal ReceiveSpeedInKbps { get; set; }
+
+        public NetworkInterfaceInformation() { }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public NetworkInterfaceInformation(string name, string description, string type, 
@@ -39,5 +45,48 @@ namespace LicenseServices.NetworkInterfaces
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool operator !=(NetworkInterfaceInformation lhs, NetworkInterfaceInformation rhs) { return true; }
+
+        /// <summary>
+        /// The system's own id where no network interface gives one (WMI, on Windows only; elsewhere null)
+        /// </summary>
+        public static string GetHardwareIdAlternate()
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return null;
+
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UUID FROM Win32_ComputerSystemProduct"))
+            {
+                foreach (ManagementBaseObject system in searcher.Get())
+                    return (string)system["UUID"];
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The WMI adapter of a network interface (WMI exists on Windows only; elsewhere null)
+        /// </summary>
+        public static ManagementObjectCollection GetManagementObjectFromNetworkInterface(NetworkInterface networkInterface)
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return null;
+
+            string query = String.Format("SELECT * FROM Win32_NetworkAdapter WHERE GUID = '{0}'", networkInterface.Id);
+            return new ManagementObjectSearcher(query).Get();
+        }
+
+        /// <summary>
+        /// The hardware id of a WMI adapter: its MAC address
+        /// </summary>
+        public static string GetHardwareId(ManagementBaseObject adapter)
+        {
+            string macAddress = (string)adapter["MACAddress"];
+            return macAddress != null ? macAddress.Replace(":", String.Empty) : null;
+        }
+
+        public static decimal GetReceiveSpeedInKbps(NetworkInterface networkInterface)
+        {
+            return networkInterface.Speed / 1000m;
+        }
     }
 }

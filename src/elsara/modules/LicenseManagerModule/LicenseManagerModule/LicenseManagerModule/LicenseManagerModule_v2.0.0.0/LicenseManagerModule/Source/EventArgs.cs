@@ -47,6 +47,11 @@ namespace LicenseServices
             : base()
         {
         }
+
+        /// <summary>
+        /// The message of the event.
+        /// </summary>
+        public String Message { get; set; }
     }
 
     /// <summary>
@@ -70,6 +75,11 @@ namespace LicenseServices
         /// Gets the Accepted setting.
         /// </summary>
         public bool Accepted { get { return accepted; } }
+
+        /// <summary>
+        /// The message of the event.
+        /// </summary>
+        public String Message { get; set; }
     }
 
     /// <summary>
@@ -84,6 +94,11 @@ namespace LicenseServices
             : base()
         {
         }
+
+        /// <summary>
+        /// The message of the event.
+        /// </summary>
+        public String Message { get; set; }
     }
 
     /// <summary>

@@ -1,0 +1,52 @@
+namespace LicenseServices
+{
+    using System;
+
+    /// <summary>
+    /// A licence.
+    /// </summary>
+    public class License
+    {
+        /// <summary>Gets the licence's id.</summary>
+        public string Uuid { get; internal set; }
+    }
+
+    /// <summary>
+    /// A licence installed for a product.
+    /// </summary>
+    public class InstalledLicense : License
+    {
+        /// <summary>Gets the date the licence expires.</summary>
+        public DateTime ExpirationDate { get; internal set; }
+
+        /// <summary>Gets a value indicating whether the licence has expired.</summary>
+        public bool HasExpired
+        {
+            get
+            {
+                return this.ExpirationDate <= DateTime.Now;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The state of a product on this host.
+    /// </summary>
+    public enum InstallState
+    {
+        NotInstalled,
+        Available,
+        Installed,
+        CheckedOut
+    }
+
+    /// <summary>
+    /// What the user may do with a product.
+    /// </summary>
+    public enum ProductPermission
+    {
+        Disabled,
+        Enabled,
+        OnDemand
+    }
+}

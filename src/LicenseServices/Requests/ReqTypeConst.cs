@@ -1,0 +1,11 @@
+namespace LicenseServices.Requests
+{
+    /// <summary>
+    /// The types of web requests.
+    /// </summary>
+    public static class ReqTypeConst
+    {
+        /// <summary>Retrieves the licence of a single user.</summary>
+        public const string SingleUserLicenseRetrieval = "SingleUserLicenseRetrieval";
+    }
+}
