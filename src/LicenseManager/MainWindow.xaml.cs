@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Threading;
 using LicenseServices;
 using LicenseManager;
+using LicenseManager.Dialogs;
 using LicenseManager.Pages;
 using System.Windows.Media.Animation;
 
@@ -82,6 +83,40 @@ namespace LicenseManager
         private void UILogOutButton(object sender, RoutedEventArgs e)
         {
             LicensingAssistant.Instance.Logout();
+        }
+        private void UIExitButton(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+        private void UIImportLicensesButton(object sender, RoutedEventArgs e)
+        {
+            MainFrame.Navigate(new ImportLicensePage());
+        }
+        private void UISettingsButton(object sender, RoutedEventArgs e)
+        {
+            MainFrame.Navigate(new SettingsPage());
+        }
+        private void UIRenamePoolButton(object sender, RoutedEventArgs e)
+        {
+            LicensePoolAdministrationInterface pool = LicensingAssistant.Instance.PoolAdministrationInterface;
+            if (pool == null)
+            {
+                MessageBox.Show(LicenseManager.Resources.Strings.ErrorSelectPool, LicenseManager.Resources.Strings.ErrorTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
+            RenamePoolDialog dialog = new RenamePoolDialog(pool.InterfaceInformation.Name) { Owner = this };
+            if (dialog.ShowDialog() == true)
+            {
+                LicensingAssistant.Instance.NamePool(pool.InterfaceInformation.Id, dialog.PoolNameBox.Text);
+            }
+        }
+        private void UILeavePoolButton(object sender, RoutedEventArgs e)
+        {
+            LeavePoolDialog dialog = new LeavePoolDialog { Owner = this, DataContext = LicensingAssistant.Instance.LicensePools };
+            if (dialog.ShowDialog() == true)
+            {
+                LicensingAssistant.Instance.LeavePool(((LicensePool)dialog.PoolComboBox.SelectedItem).Id);
+            }
         }
         #endregion
     }

@@ -1,4 +1,4 @@
-using LicenseManager.Data;
+using LicenseServices;
 using LicenseManager.Properties;
 using System.Windows;
 
@@ -17,7 +17,7 @@ namespace LicenseManager.Dialogs
         
         private void ActivateButton_Click(object sender, RoutedEventArgs e)
         {
-            var selectedPool = PoolComboBox.SelectedItem as PoolInfo;
+            var selectedPool = PoolComboBox.SelectedItem as LicensePool;
             if (selectedPool == null)
             {
                 MessageBox.Show(
@@ -34,7 +34,7 @@ namespace LicenseManager.Dialogs
         
         private void PoolSelectionComboBox_Filter(object sender, System.Windows.Data.FilterEventArgs e)
         {
-            if (e.Item is PoolInfo poolInfo)
+            if (e.Item is LicensePool poolInfo)
             {
                 // Filter out the personal pool
                 e.Accepted = poolInfo.Name != LicenseManager.Resources.Strings.PoolNamePersonal;

@@ -23,6 +23,36 @@ namespace LicenseManager.Pages
             InitializeComponent();
         }
         #endregion
+        #region UI Events
+        private void Page_Loaded(object sender, RoutedEventArgs e)
+        {
+            LicenseList.ItemsSource = LicensingAssistant.Instance.LicenseImportStatuses;
+        }
+
+        private void ImportButton_Click(object sender, RoutedEventArgs e)
+        {
+            ImportLicensesResult result = ImportLicensesRouting.ValidateLicensesAddString(LicenseInput.Text);
+            LicensePoolAdministrationInterface pool = LicensingAssistant.Instance.PoolAdministrationInterface;
+            if (!result.Success)
+            {
+                StatusText.Text = result.Error.HelpLink;
+            }
+            else if (pool == null)
+            {
+                StatusText.Text = LicenseManager.Resources.Strings.ErrorSelectPool;
+            }
+            else
+            {
+                LicensingAssistant.Instance.ImportLicenses(pool.InterfaceInformation.Id, result.LicenseIds);
+                StatusText.Text = string.Format("{0} license(s) queued for import into pool '{1}'.".Localize(), result.LicenseIds.Count, pool.InterfaceInformation.Name);
+            }
+        }
+
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
+        {
+            LicenseInput.Clear();
+        }
+        #endregion
     }
 }
 

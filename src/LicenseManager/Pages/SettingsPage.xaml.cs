@@ -27,6 +27,16 @@ namespace LicenseManager.Pages
             }
         }
         
+        private void BrowseFlexExeButton_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { FileName = Settings.Default.FlexExePath };
+
+            if (dialog.ShowDialog() == true)
+            {
+                Settings.Default.FlexExePath = dialog.FileName;
+            }
+        }
+
         private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
             Settings.Default.Save();

@@ -1,6 +1,7 @@
 using System.CodeDom.Compiler;
 using System.Runtime.CompilerServices;
 using System.Configuration;
+using System.Diagnostics;
 
 namespace LicenseManager.Properties
 {
@@ -15,6 +16,126 @@ namespace LicenseManager.Properties
             get
             {
                 return defaultInstance;
+            }
+        }
+
+        [UserScopedSetting()]
+        [DebuggerNonUserCode()]
+        [DefaultSettingValue("")]
+        public string FlexExePath
+        {
+            get
+            {
+                return ((string)(this["FlexExePath"]));
+            }
+            set
+            {
+                this["FlexExePath"] = value;
+            }
+        }
+
+        [UserScopedSetting()]
+        [DebuggerNonUserCode()]
+        [DefaultSettingValue("")]
+        public string FlexlmLicPath
+        {
+            get
+            {
+                return ((string)(this["FlexlmLicPath"]));
+            }
+            set
+            {
+                this["FlexlmLicPath"] = value;
+            }
+        }
+
+        [UserScopedSetting()]
+        [DebuggerNonUserCode()]
+        [DefaultSettingValue("")]
+        public string OSLicTarget
+        {
+            get
+            {
+                return ((string)(this["OSLicTarget"]));
+            }
+            set
+            {
+                this["OSLicTarget"] = value;
+            }
+        }
+
+        [UserScopedSetting()]
+        [DebuggerNonUserCode()]
+        [DefaultSettingValue("False")]
+        public bool ProhibitModify
+        {
+            get
+            {
+                return ((bool)(this["ProhibitModify"]));
+            }
+            set
+            {
+                this["ProhibitModify"] = value;
+            }
+        }
+
+        [UserScopedSetting()]
+        [DebuggerNonUserCode()]
+        [DefaultSettingValue("False")]
+        public bool ShowPoolColumn
+        {
+            get
+            {
+                return ((bool)(this["ShowPoolColumn"]));
+            }
+            set
+            {
+                this["ShowPoolColumn"] = value;
+            }
+        }
+
+        [UserScopedSetting()]
+        [DebuggerNonUserCode()]
+        [DefaultSettingValue("False")]
+        public bool CascadingEdit
+        {
+            get
+            {
+                return ((bool)(this["CascadingEdit"]));
+            }
+            set
+            {
+                this["CascadingEdit"] = value;
+            }
+        }
+
+        [UserScopedSetting()]
+        [DebuggerNonUserCode()]
+        [DefaultSettingValue("False")]
+        public bool SacrificeNonPersonal
+        {
+            get
+            {
+                return ((bool)(this["SacrificeNonPersonal"]));
+            }
+            set
+            {
+                this["SacrificeNonPersonal"] = value;
+            }
+        }
+
+        [UserScopedSetting()]
+        [DebuggerNonUserCode()]
+        [DefaultSettingValue("0")]
+        public int UILanguage
+        {
+            get
+            {
+                return ((int)(this["UILanguage"]));
+            }
+            set
+            {
+                this["UILanguage"] = value;
             }
         }
     }
