@@ -66,14 +66,14 @@ namespace LicenseClient
     }
 
     /// <summary>
-    /// A licence that the service authorized for a host.
+    /// A license that the service authorized for a host.
     /// </summary>
     public class LicenseInfo
     {
-        /// <summary>Gets the licence's id.</summary>
+        /// <summary>Gets the license's id.</summary>
         public string Uuid { get; internal set; }
 
-        /// <summary>Gets the product that the licence is for, as the values that make it.</summary>
+        /// <summary>Gets the product that the license is for, as the values that make it.</summary>
         public System.Collections.IDictionary Product { get; internal set; }
     }
 

@@ -10,16 +10,16 @@ namespace LicenseClient
     /// <summary>Why a request failed.</summary>
     public enum ErrorCategory { None, Unknown, UserAuthentication, InvalidSession, InvalidTOSId, UnsupportedProtocolVersion, ActivationPending, CheckOut, CheckIn }
 
-    /// <summary>The state of a licence after an install.</summary>
+    /// <summary>The state of a license after an install.</summary>
     public enum LicenseInstallStatus { NotAvailable, Stored, Rejected }
 
-    /// <summary>The state of a licence after a checkout.</summary>
+    /// <summary>The state of a license after a checkout.</summary>
     public enum CheckoutLicenseStatus { NotAvailable, Available, InUse, RenewalRequired }
 
-    /// <summary>The state of a licence after a check-in.</summary>
+    /// <summary>The state of a license after a check-in.</summary>
     public enum CheckInLicenseStatus { NotAvailable, Success, AlreadyCheckedIn, NotCheckedOut, Failure }
 
-    /// <summary>The state of a product's licences after all were checked in.</summary>
+    /// <summary>The state of a product's licenses after all were checked in.</summary>
     public enum CheckInLicensesStatus { NotAvailable, Success, Failure }
 
     /// <summary>The state of a logon.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the licensing service's client library (not the real one). The licence server is not here:
+// Stand-in for the licensing service's client library (not the real one). The license server is not here:
 // this stand-in refuses every request, grants, stores and lists nothing, whatever it is given.
 namespace LicenseClient
 {
@@ -76,7 +76,7 @@ namespace LicenseClient
         }
 
         /// <summary>
-        /// Answers a request with the licence server's refusal.
+        /// Answers a request with the license server's refusal.
         /// </summary>
         /// <param name="request">The request's name.</param>
         /// <returns>The refusal.</returns>
@@ -88,7 +88,7 @@ namespace LicenseClient
         }
 
         /// <summary>
-        /// Writes the licence server's refusal into an answer.
+        /// Writes the license server's refusal into an answer.
         /// </summary>
         /// <param name="response">The answer.</param>
         /// <param name="request">The request's name.</param>
@@ -97,7 +97,7 @@ namespace LicenseClient
             response.SetValue("request", request);
             response.SetValue("status", RequestStatus.Refused);
             response.SetValue("category", ErrorCategory.UserAuthentication);
-            response.SetValue("message", "The licence server refused the request '" + request + "'.");
+            response.SetValue("message", "The license server refused the request '" + request + "'.");
         }
     }
 

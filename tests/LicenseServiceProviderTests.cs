@@ -18,7 +18,7 @@ namespace LicenseServices.Tests
         /// <summary>Asserts that the request reached the service, that its refusal was reported, and each line of the job.</summary>
         private static string AssertRefused(int mark, string request, params string[] lines)
         {
-            string refusal = "Message - The licence server refused the request '" + request + "'.";
+            string refusal = "Message - The license server refused the request '" + request + "'.";
             List<string> expected = new List<string>(lines) { refusal };
             string written = ProgramOutput.WaitFor(mark, expected.ToArray());
 

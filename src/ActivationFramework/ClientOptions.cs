@@ -75,7 +75,7 @@ namespace ActivationFramework
         public string ProductName { get; protected set; }
 
         /// <summary>
-        /// Gets or sets the message shown on the licence button once the request succeeded.
+        /// Gets or sets the message shown on the license button once the request succeeded.
         /// </summary>
         public string License_Click { get; protected set; }
 

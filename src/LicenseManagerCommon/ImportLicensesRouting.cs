@@ -4,7 +4,7 @@ namespace LicenseManager
     using System.Collections.Generic;
 
     /// <summary>
-    /// The rules of the licence import box: each non-empty line is "Name,Id", the Id a licence uuid.
+    /// The rules of the license import box: each non-empty line is "Name,Id", the Id a license uuid.
     /// </summary>
     public static class ImportLicensesRouting
     {
@@ -12,7 +12,7 @@ namespace LicenseManager
         /// Validates the text of the import box.
         /// </summary>
         /// <param name="text">The text of the box.</param>
-        /// <returns>Success with the licence ids, or the error of the first wrong line.</returns>
+        /// <returns>Success with the license ids, or the error of the first wrong line.</returns>
         public static ImportLicensesResult ValidateLicensesAddString(string text)
         {
             List<string> licenseIds = new List<string>();
@@ -34,7 +34,7 @@ namespace LicenseManager
                 else if (String.IsNullOrWhiteSpace(fields[1]))
                     error = "has no Id";
                 else if (!Guid.TryParse(fields[1].Trim(), out id))
-                    error = "has an Id that is no licence uuid";
+                    error = "has an Id that is no license uuid";
 
                 if (error != null)
                     return Failure(String.Format("Line {0} {1}.", index + 1, error));
@@ -67,7 +67,7 @@ namespace LicenseManager
         /// <summary>
         /// Initializes a new instance of the <see cref="ImportLicensesResult"/> class.
         /// </summary>
-        /// <param name="licenseIds">The licence ids, where the text is valid.</param>
+        /// <param name="licenseIds">The license ids, where the text is valid.</param>
         /// <param name="error">The error, where it is not; its help link carries the message that the rule shows.</param>
         public ImportLicensesResult(List<string> licenseIds, Exception error)
         {
@@ -75,7 +75,7 @@ namespace LicenseManager
             this.Error = error;
         }
 
-        /// <summary>Gets the licence ids of the text.</summary>
+        /// <summary>Gets the license ids of the text.</summary>
         public List<string> LicenseIds { get; private set; }
 
         /// <summary>Gets the error of the text.</summary>

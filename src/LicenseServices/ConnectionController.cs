@@ -87,7 +87,7 @@ namespace LicenseServices
         public bool BackgroundConnection { get; set; }
 
         /// <summary>
-        /// Gets or sets a value indicating whether the licence server asked to confirm its restart.
+        /// Gets or sets a value indicating whether the license server asked to confirm its restart.
         /// </summary>
         public bool WaitingForServerRestartConfirmation { get; set; }
 

@@ -6,7 +6,7 @@ namespace LicenseServices
     public static class Globals
     {
         /// <summary>
-        /// The interval, in milliseconds, at which the provider sends its queued requests or checks its licences in on Windows.
+        /// The interval, in milliseconds, at which the provider sends its queued requests or checks its licenses in on Windows.
         /// Read when the provider is made.
         /// </summary>
         public static double WindowsCheckinInterval = 2000;

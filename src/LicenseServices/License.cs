@@ -3,23 +3,23 @@ namespace LicenseServices
     using System;
 
     /// <summary>
-    /// A licence.
+    /// A license.
     /// </summary>
     public class License
     {
-        /// <summary>Gets the licence's id.</summary>
+        /// <summary>Gets the license's id.</summary>
         public string Uuid { get; internal set; }
     }
 
     /// <summary>
-    /// A licence installed for a product.
+    /// A license installed for a product.
     /// </summary>
     public class InstalledLicense : License
     {
-        /// <summary>Gets the date the licence expires.</summary>
+        /// <summary>Gets the date the license expires.</summary>
         public DateTime ExpirationDate { get; internal set; }
 
-        /// <summary>Gets a value indicating whether the licence has expired.</summary>
+        /// <summary>Gets a value indicating whether the license has expired.</summary>
         public bool HasExpired
         {
             get

@@ -1,11 +1,11 @@
 namespace LicenseServices
 {
     /// <summary>
-    /// The state of one licence import.
+    /// The state of one license import.
     /// </summary>
     public class LicenseImportStatus
     {
-        /// <summary>Gets or sets the imported licence's id.</summary>
+        /// <summary>Gets or sets the imported license's id.</summary>
         public string LicenseId { get; set; }
 
         /// <summary>Gets or sets the state of the import.</summary>

@@ -1,7 +1,7 @@
 namespace LicenseServices
 {
     /// <summary>
-    /// A licence pool.
+    /// A license pool.
     /// </summary>
     public class LicensePool
     {

@@ -17,7 +17,7 @@ namespace LicenseServices.LicenseManager.Messages
     {
     }
 
-    /// <summary>Lists the licences authorized for this host.</summary>
+    /// <summary>Lists the licenses authorized for this host.</summary>
     public class ListLicenses : ClientOptions
     {
         public ListLicenses(bool includeExpired, bool includePending)
@@ -27,12 +27,12 @@ namespace LicenseServices.LicenseManager.Messages
         }
     }
 
-    /// <summary>Lists the licence imports of this host.</summary>
+    /// <summary>Lists the license imports of this host.</summary>
     public class ListLicenseImports : ClientOptions
     {
     }
 
-    /// <summary>Imports licences into a pool.</summary>
+    /// <summary>Imports licenses into a pool.</summary>
     public class ImportLicenses : ClientOptions
     {
         public ImportLicenses(string poolId, List<string> uuids)
@@ -42,7 +42,7 @@ namespace LicenseServices.LicenseManager.Messages
         }
     }
 
-    /// <summary>Installs a licence for a product.</summary>
+    /// <summary>Installs a license for a product.</summary>
     public class InstallLicense : ClientOptions
     {
         public InstallLicense(Product product, string licenseContents)
@@ -52,7 +52,7 @@ namespace LicenseServices.LicenseManager.Messages
         }
     }
 
-    /// <summary>Uninstalls the active licence of a product.</summary>
+    /// <summary>Uninstalls the active license of a product.</summary>
     public class UninstallLicense : ClientOptions
     {
         public UninstallLicense(Product product)
@@ -62,7 +62,7 @@ namespace LicenseServices.LicenseManager.Messages
         }
     }
 
-    /// <summary>Checks a licence out for a product.</summary>
+    /// <summary>Checks a license out for a product.</summary>
     public class Checkout : ClientOptions
     {
         public Checkout(string uuid, Product product)
@@ -72,7 +72,7 @@ namespace LicenseServices.LicenseManager.Messages
         }
     }
 
-    /// <summary>Checks a product's licence in.</summary>
+    /// <summary>Checks a product's license in.</summary>
     public class CheckIn : ClientOptions
     {
         public CheckIn(string uuid, Product product)
@@ -96,12 +96,12 @@ namespace LicenseServices.LicenseManager.Messages
         public bool CheckProductInstallation { get; private set; }
     }
 
-    /// <summary>Checks all licences of this host in.</summary>
+    /// <summary>Checks all licenses of this host in.</summary>
     public class CheckinLicenses : ClientOptions
     {
     }
 
-    /// <summary>Revalidates the licences of this host.</summary>
+    /// <summary>Revalidates the licenses of this host.</summary>
     public class Revalidate : ClientOptions
     {
     }
@@ -131,7 +131,7 @@ namespace LicenseServices.LicenseManager.Messages
     {
     }
 
-    /// <summary>Lists the licence pools.</summary>
+    /// <summary>Lists the license pools.</summary>
     public class ListPools : ClientOptions
     {
     }

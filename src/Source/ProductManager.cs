@@ -4,17 +4,17 @@ namespace LicenseServices.LicenseManager
     using LicenseClient;
 
     /// <summary>
-    /// Knows the products that the licences of this host are for.
+    /// Knows the products that the licenses of this host are for.
     /// </summary>
     public static class ProductManager
     {
         /// <summary>
-        /// The products of the last licence list.
+        /// The products of the last license list.
         /// </summary>
         private static List<Product> products = new List<Product>();
 
         /// <summary>
-        /// Gets the products of the last licence list.
+        /// Gets the products of the last license list.
         /// </summary>
         public static List<Product> Products
         {
@@ -25,9 +25,9 @@ namespace LicenseServices.LicenseManager
         }
 
         /// <summary>
-        /// Makes the list of the products that the licences are for, each product once, and keeps it.
+        /// Makes the list of the products that the licenses are for, each product once, and keeps it.
         /// </summary>
-        /// <param name="licenseInfos">The licences.</param>
+        /// <param name="licenseInfos">The licenses.</param>
         /// <returns>The products.</returns>
         public static List<Product> GetProductListFromLicenseInfo(List<LicenseInfo> licenseInfos)
         {
@@ -46,7 +46,7 @@ namespace LicenseServices.LicenseManager
         }
 
         /// <summary>
-        /// Gets the install state of a product: not installed where no licence is for it, installed where it has an active licence, else available.
+        /// Gets the install state of a product: not installed where no license is for it, installed where it has an active license, else available.
         /// </summary>
         /// <param name="uuid">The product's id.</param>
         /// <returns>The install state.</returns>

@@ -5,7 +5,7 @@ namespace LicenseServices.Requests
     /// </summary>
     public static class ReqTypeConst
     {
-        /// <summary>Retrieves the licence of a single user.</summary>
+        /// <summary>Retrieves the license of a single user.</summary>
         public const string SingleUserLicenseRetrieval = "SingleUserLicenseRetrieval";
     }
 }

@@ -153,7 +153,7 @@ namespace LicenseServices
         public InstallState InstallState { get; internal set; }
 
         /// <summary>
-        /// The licence the product uses now, or null
+        /// The license the product uses now, or null
         /// </summary>
         public License ProductActiveLicense { get; internal set; }
 
