@@ -1,6 +1,7 @@
 namespace LicenseServices.Tests
 {
     using System.Collections.Generic;
+    using System.ComponentModel;
     using Xunit;
 
     /// <summary>
@@ -192,6 +193,18 @@ namespace LicenseServices.Tests
             int mark = ProgramOutput.Mark();
             Provider.ImportLicenses("pool-1", new List<string> { "9b2e4f7a-0c1d-4e5f-8a9b-0c1d2e3f4a5b" });
             AssertRefused(mark, "ImportLicenses", "Imported licenses into pool: 'pool-1' for host: '");
+        }
+
+        [Fact]
+        public void ANetworkChangeOfAllPropertiesReachesTheHousekeeping()
+        {
+            int calls = 0;
+            PropertyChangedWeakEventListener listener = new PropertyChangedWeakEventListener(Provider, "IsNetworkAvailable", (sender, e) => calls++);
+
+            // An empty or null name means that all properties changed: the manager hands it to every listener, which must handle it.
+            Assert.True(listener.ReceiveWeakEvent(typeof(PropertyChangedEventManager), ConnectionController.Awake, new PropertyChangedEventArgs(string.Empty)));
+            Assert.True(listener.ReceiveWeakEvent(typeof(PropertyChangedEventManager), ConnectionController.Awake, new PropertyChangedEventArgs(null)));
+            Assert.Equal(2, calls);
         }
 
         [Fact]

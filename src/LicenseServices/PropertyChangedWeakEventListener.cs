@@ -38,7 +38,7 @@ namespace LicenseServices
         }
 
         /// <summary>
-        /// Receives an event: calls the handler where it tells of the property.
+        /// Receives an event: calls the handler where it tells of the property, or, with an empty or null name, of all properties.
         /// </summary>
         /// <param name="managerType">The type of the event manager.</param>
         /// <param name="sender">The source of the event.</param>
@@ -48,7 +48,7 @@ namespace LicenseServices
         {
             PropertyChangedEventArgs args = e as PropertyChangedEventArgs;
 
-            if (managerType != typeof(PropertyChangedEventManager) || args == null || args.PropertyName != this.propertyName)
+            if (managerType != typeof(PropertyChangedEventManager) || args == null || (!string.IsNullOrEmpty(args.PropertyName) && args.PropertyName != this.propertyName))
                 return false;
 
             this.handler(this.owner, args);
