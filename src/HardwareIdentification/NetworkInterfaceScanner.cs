@@ -38,6 +38,7 @@ namespace HardwareIdentification
 				throw new InvalidOperationException(Bootstrap.Bootstrapper.om(21985));
 			}
 			this.uuid = text;
+			result = this.networkInterfaces;
 			return result;
 		}
 
@@ -88,7 +89,7 @@ namespace HardwareIdentification
 						System.Net.NetworkInformation.IPInterfaceProperties iPProperties = networkInterfaceFromList.GetIPProperties();
 						UnicastIPAddressInformationCollection unicastAddresses = iPProperties.UnicastAddresses;
 						List<UnicastIPAddressInformation> list = unicastAddresses.Where((UnicastIPAddressInformation address) => address.Address.AddressFamily == AddressFamily.InterNetwork).ToList();
-						if (string.IsNullOrEmpty((list.Any() ? list : unicastAddresses.ToList()).First().Address.ToString()))
+						if (string.IsNullOrEmpty((list.Any() ? list : unicastAddresses.ToList()).FirstOrDefault()?.Address.ToString()))
 						{
 							continue;
 						}

@@ -51,7 +51,7 @@ namespace RegistryInterop
 		public static extern int RegCloseKey(UIntPtr hKey);
 
 		[DllImport("advapi32.dll", SetLastError = true)]
-		public static extern int RegQueryInfoKey(UIntPtr hKey, out StringBuilder keyClass, ref uint keyClassLength, IntPtr reserved, out uint subKeyCount, out uint maxSubKeyLength, out uint maxClassLength, out uint valueCount, out uint maxValueNameLength, out uint maxValueLength, out uint securityDescriptorLength, [In] [Out] ref System.Runtime.InteropServices.ComTypes.FILETIME lastWriteTime);
+		public static extern int RegQueryInfoKey(UIntPtr hKey, StringBuilder keyClass, ref uint keyClassLength, IntPtr reserved, out uint subKeyCount, out uint maxSubKeyLength, out uint maxClassLength, out uint valueCount, out uint maxValueNameLength, out uint maxValueLength, out uint securityDescriptorLength, [In] [Out] ref System.Runtime.InteropServices.ComTypes.FILETIME lastWriteTime);
 
 		[DllImport("kernel32.dll", SetLastError = true)]
 		public static extern bool FileTimeToSystemTime([In] ref System.Runtime.InteropServices.ComTypes.FILETIME fileTime, out SystemTime systemTime);
