@@ -202,8 +202,8 @@ namespace LicenseServices.Tests
             PropertyChangedWeakEventListener listener = new PropertyChangedWeakEventListener(Provider, "IsNetworkAvailable", (sender, e) => calls++);
 
             // An empty or null name means that all properties changed: the manager hands it to every listener, which must handle it.
-            Assert.True(listener.ReceiveWeakEvent(typeof(PropertyChangedEventManager), ConnectionController.Awake, new PropertyChangedEventArgs(string.Empty)));
-            Assert.True(listener.ReceiveWeakEvent(typeof(PropertyChangedEventManager), ConnectionController.Awake, new PropertyChangedEventArgs(null)));
+            Assert.True(listener.ReceiveWeakEvent(typeof(PropertyChangedEventManager), ConnectionController.Instance, new PropertyChangedEventArgs(string.Empty)));
+            Assert.True(listener.ReceiveWeakEvent(typeof(PropertyChangedEventManager), ConnectionController.Instance, new PropertyChangedEventArgs(null)));
             Assert.Equal(2, calls);
         }
 

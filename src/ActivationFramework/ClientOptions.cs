@@ -75,9 +75,9 @@ namespace ActivationFramework
         public string ProductName { get; protected set; }
 
         /// <summary>
-        /// Gets or sets the message shown on the license button once the request succeeded.
+        /// Gets or sets the message that tells the request succeeded.
         /// </summary>
-        public string License_Click { get; protected set; }
+        public string SuccessMessage { get; protected set; }
 
         #endregion
 

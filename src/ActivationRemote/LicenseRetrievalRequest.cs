@@ -40,7 +40,7 @@ namespace ActivationRemote
 		protected override void Initialize(LicenseServiceProvider provider)
 		{
 			provider.SaveCredentialsToDisk(emailAddress, (string)null, false);
-			License_Click = Resources.LicenseRetrieval_Success_Message;
+			SuccessMessage = Resources.LicenseRetrieval_Success_Message;
 		}
 	}
 }

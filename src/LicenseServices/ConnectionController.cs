@@ -14,7 +14,7 @@ namespace LicenseServices
         /// <summary>
         /// The one connection controller.
         /// </summary>
-        private static ConnectionController awake;
+        private static ConnectionController instance;
 
         /// <summary>
         /// Whether the network is available.
@@ -42,16 +42,16 @@ namespace LicenseServices
         /// <summary>
         /// Gets the one connection controller, made at its first use.
         /// </summary>
-        public static ConnectionController Awake
+        public static ConnectionController Instance
         {
             get
             {
                 lock (typeof(ConnectionController))
                 {
-                    if (awake == null)
-                        awake = new ConnectionController();
+                    if (instance == null)
+                        instance = new ConnectionController();
 
-                    return awake;
+                    return instance;
                 }
             }
         }

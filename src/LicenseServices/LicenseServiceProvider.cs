@@ -500,7 +500,7 @@ namespace LicenseServices
         /// </summary>
         public LicenseServiceProvider()
         {
-            this.connectionController = ConnectionController.Awake;
+            this.connectionController = ConnectionController.Instance;
             this.hostInfo = new NetworkInterfaceScanner();
             this.requests = new Queue<ClientOptions>();
             this.requestLock = new object();
