@@ -39,7 +39,7 @@ namespace ActivationRemote
 
 		protected override void Initialize(LicenseServiceProvider provider)
 		{
-			provider.SaveCredentialsToDisk(emailAddress, (string)null, false);
+			provider.SaveCredentialsToDisk(emailAddress, null, false);
 			SuccessMessage = Resources.LicenseRetrieval_Success_Message;
 		}
 	}
